@@ -1,0 +1,41 @@
+using System;
+using System.Linq;
+using Microsoft.Win32;
+using System.Management;
+
+namespace FerrariMachineCheck
+{
+    class ControlTypeDetector
+    {
+        public enum AlririoControlType
+        {
+            Ferrari,
+            Normal,
+        }
+        [STAThread]
+        static void Main(string[] args)
+        {
+            RegistryKey hklm = Microsoft.Win32.Registry.LocalMachine;
+            // Normal is written first so the value exists even when no product matches. The enum
+            // is stored by its name as a string.
+            hklm.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("AlririoControlType", AlririoControlType.Normal);
+       
+            
+
+            // get Management Object (WMI)
+            WqlObjectQuery wqlObj = new WqlObjectQuery("select * from Win32_ComputerSystemProduct");
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(wqlObj);
+            foreach (ManagementObject mo in searcher.Get())
+            {
+                // This is a case-insensitive substring match on the product name. Any match
+                // overwrites the Normal default.
+                if (mo["Name"].ToString().ToLower().IndexOf("ferrari") != -1)
+                {
+                    hklm.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("AlririoControlType", AlririoControlType.Ferrari);
+                }
+            }
+
+        
+        }
+    }
+}
