@@ -6,23 +6,23 @@ namespace IMVCM
         /// 設計工具所需的變數。
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-        private Acer.Empowering.Windows.Forms.TabControlEx tabControlEx1;
+        private Alririo.Empowering.Windows.Forms.TabControlEx tabControlEx1;
         private System.Windows.Forms.TabPage IMControl;
         private System.Windows.Forms.TabPage VideoQuality;
-        private Acer.Empowering.Windows.Forms.Button Apply;
-        private Acer.Empowering.Windows.Forms.Label AutoLinkLabel;
-        private Acer.Empowering.Windows.Forms.Label label4;
-        private Acer.Empowering.Windows.Forms.CheckBox MSNCheckBox;
-        private Acer.Empowering.Windows.Forms.CheckBox SkypeCheckBox;
-        private Acer.Empowering.Windows.Forms.ComboBox IMControlcomboBox;
-        private Acer.Empowering.Windows.Forms.ComboBox AudioSwitchComboBox;
-        private Acer.Empowering.Windows.Forms.Label label2;
-        private Acer.Empowering.Windows.Forms.Label label1;
-        private Acer.Empowering.Windows.Forms.Label HotKeySettingsLabel;
-        private Acer.Empowering.Windows.Forms.CheckBox VCEnableCheckBox;
-        private Acer.Empowering.Windows.Forms.CheckBox AutoStartVCCheckBox;
-        private Acer.Empowering.Windows.Forms.Label label5;
-        private Acer.Empowering.Windows.Forms.Label VideoQualitySettingsLabel;
+        private Alririo.Empowering.Windows.Forms.Button Apply;
+        private Alririo.Empowering.Windows.Forms.Label AutoLinkLabel;
+        private Alririo.Empowering.Windows.Forms.Label label4;
+        private Alririo.Empowering.Windows.Forms.CheckBox MSNCheckBox;
+        private Alririo.Empowering.Windows.Forms.CheckBox SkypeCheckBox;
+        private Alririo.Empowering.Windows.Forms.ComboBox IMControlcomboBox;
+        private Alririo.Empowering.Windows.Forms.ComboBox AudioSwitchComboBox;
+        private Alririo.Empowering.Windows.Forms.Label label2;
+        private Alririo.Empowering.Windows.Forms.Label label1;
+        private Alririo.Empowering.Windows.Forms.Label HotKeySettingsLabel;
+        private Alririo.Empowering.Windows.Forms.CheckBox VCEnableCheckBox;
+        private Alririo.Empowering.Windows.Forms.CheckBox AutoStartVCCheckBox;
+        private Alririo.Empowering.Windows.Forms.Label label5;
+        private Alririo.Empowering.Windows.Forms.Label VideoQualitySettingsLabel;
 
         /// <summary>
         /// 清除任何使用中的資源。
@@ -46,23 +46,23 @@ namespace IMVCM
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PreferenceUI));
-            this.tabControlEx1 = new Acer.Empowering.Windows.Forms.TabControlEx();
+            this.tabControlEx1 = new Alririo.Empowering.Windows.Forms.TabControlEx();
             this.IMControl = new System.Windows.Forms.TabPage();
-            this.IMControlcomboBox = new Acer.Empowering.Windows.Forms.ComboBox();
-            this.AudioSwitchComboBox = new Acer.Empowering.Windows.Forms.ComboBox();
-            this.label2 = new Acer.Empowering.Windows.Forms.Label();
-            this.label1 = new Acer.Empowering.Windows.Forms.Label();
-            this.HotKeySettingsLabel = new Acer.Empowering.Windows.Forms.Label();
-            this.label4 = new Acer.Empowering.Windows.Forms.Label();
-            this.MSNCheckBox = new Acer.Empowering.Windows.Forms.CheckBox();
-            this.SkypeCheckBox = new Acer.Empowering.Windows.Forms.CheckBox();
-            this.AutoLinkLabel = new Acer.Empowering.Windows.Forms.Label();
+            this.IMControlcomboBox = new Alririo.Empowering.Windows.Forms.ComboBox();
+            this.AudioSwitchComboBox = new Alririo.Empowering.Windows.Forms.ComboBox();
+            this.label2 = new Alririo.Empowering.Windows.Forms.Label();
+            this.label1 = new Alririo.Empowering.Windows.Forms.Label();
+            this.HotKeySettingsLabel = new Alririo.Empowering.Windows.Forms.Label();
+            this.label4 = new Alririo.Empowering.Windows.Forms.Label();
+            this.MSNCheckBox = new Alririo.Empowering.Windows.Forms.CheckBox();
+            this.SkypeCheckBox = new Alririo.Empowering.Windows.Forms.CheckBox();
+            this.AutoLinkLabel = new Alririo.Empowering.Windows.Forms.Label();
             this.VideoQuality = new System.Windows.Forms.TabPage();
-            this.VCEnableCheckBox = new Acer.Empowering.Windows.Forms.CheckBox();
-            this.AutoStartVCCheckBox = new Acer.Empowering.Windows.Forms.CheckBox();
-            this.label5 = new Acer.Empowering.Windows.Forms.Label();
-            this.VideoQualitySettingsLabel = new Acer.Empowering.Windows.Forms.Label();
-            this.Apply = new Acer.Empowering.Windows.Forms.Button();
+            this.VCEnableCheckBox = new Alririo.Empowering.Windows.Forms.CheckBox();
+            this.AutoStartVCCheckBox = new Alririo.Empowering.Windows.Forms.CheckBox();
+            this.label5 = new Alririo.Empowering.Windows.Forms.Label();
+            this.VideoQualitySettingsLabel = new Alririo.Empowering.Windows.Forms.Label();
+            this.Apply = new Alririo.Empowering.Windows.Forms.Button();
             this.tabControlEx1.SuspendLayout();
             this.IMControl.SuspendLayout();
             this.VideoQuality.SuspendLayout();

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 using System.Drawing;
 using System.Windows.Forms;
-using Acer.Empowering.Windows.Forms;
+using Alririo.Empowering.Windows.Forms;
 using System.Management;
 
 namespace IMVCM
 {
-    public partial class PreferenceUI : Acer.Empowering.Windows.Forms.Dialog
+    public partial class PreferenceUI : Alririo.Empowering.Windows.Forms.Dialog
     {
         public IMCallControl VoIPCallControl = null;
         public IMVCMUI acerIMVCMUI = null;       
@@ -153,14 +153,14 @@ namespace IMVCM
             // Each value is stored as "order,checked", for example "1,True" for Skype and
             // "2,False" for MSN. Skype is always written as order 1 and MSN as order 2, whatever
             // the priority fields hold.
-            reg.CreateSubKey(@"SOFTWARE\acer\AcerVoIP\IMVCM\IMPriority").SetValue("Skype", "1," + this.SkypeCheckBox.Checked.ToString());
-            reg.CreateSubKey(@"SOFTWARE\acer\AcerVoIP\IMVCM\IMPriority").SetValue("MSN Messenger", "2," + this.MSNCheckBox.Checked.ToString());
+            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM\IMPriority").SetValue("Skype", "1," + this.SkypeCheckBox.Checked.ToString());
+            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM\IMPriority").SetValue("MSN Messenger", "2," + this.MSNCheckBox.Checked.ToString());
 
             // Called after both IMPriority values are written.
             VoIPCallControl.UpdateIMPriority();
             
-            reg.CreateSubKey(@"SOFTWARE\acer\AcerVoIP\IMVCM").SetValue("VCEnable", this.VCEnableCheckBox.Checked);
-            reg.CreateSubKey(@"SOFTWARE\acer\AcerVoIP\IMVCM").SetValue("AutoStartVC", this.AutoStartVCCheckBox.Checked);
+            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("VCEnable", this.VCEnableCheckBox.Checked);
+            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("AutoStartVC", this.AutoStartVCCheckBox.Checked);
 
             // The two hotkeys must differ. When they are the same, nothing is registered or saved,
             // and both combo boxes go back to the last stored keys.
@@ -179,8 +179,8 @@ namespace IMVCM
                 PreferenceSettingAPI.RegisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(AudioSwitchHotkey), 0, PreferenceSettingAPI.GetHotkeyMappedValue(AudioSwitchHotkey));
                 PreferenceSettingAPI.RegisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(IMControlHotkey), 0, PreferenceSettingAPI.GetHotkeyMappedValue(IMControlHotkey));
 
-                reg.CreateSubKey(@"SOFTWARE\acer\AcerVoIP\IMVCM").SetValue("Audio switch hot key", AudioSwitchHotkey);
-                reg.CreateSubKey(@"SOFTWARE\acer\AcerVoIP\IMVCM").SetValue("IM Control hot key", IMControlHotkey);
+                reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("Audio switch hot key", AudioSwitchHotkey);
+                reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("IM Control hot key", IMControlHotkey);
 
                 // The main form compares incoming hotkey ids against these codes, so they must
                 // match what was just registered.
