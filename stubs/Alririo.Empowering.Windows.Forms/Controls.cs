@@ -28,6 +28,11 @@ namespace Alririo.Empowering.Windows.Forms
 
     public class Button : System.Windows.Forms.Button
     {
+        public Button()
+        {
+            BackColor = Color.FromArgb(3, 62, 104);
+        }
+
         public bool AutoResizeWithText { get; set; }
         public Image ButtonIcon { get; set; }
         public Color DisableTextColor { get; set; }

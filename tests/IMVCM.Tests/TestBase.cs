@@ -103,6 +103,11 @@ namespace IMVCM.Tests
             Registry.CurrentUser.CreateSubKey(key).SetValue(name, value);
         }
 
+        protected static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(target);
+        }
+
         protected void Click(ToolStripItem item)
         {
             Do(() => item.PerformClick());
