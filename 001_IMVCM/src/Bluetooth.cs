@@ -82,23 +82,24 @@ namespace IMVCM
             Poll(null);
         }
 
+        // The events are raised outside the lock: their handlers wait for the UI thread, which
+        // may itself be polling through Connect.
         private void Poll(object state)
         {
+            int stackStatus = -1, headsetStatus = -1;
             lock (this)
             {
                 bool ready = m_BTDeviceConf.IsLocalDeviceReady();
                 if (ready != StackReady)
                 {
                     StackReady = ready;
-                    if (OnBTStackStatusChange != null)
-                    {
-                        OnBTStackStatusChange(ready ? 0 : 1);
-                    }
+                    stackStatus = ready ? 0 : 1;
                 }
                 bool connected = ready && alririoIMVCMUI.DefaultBTDeviceAddr != "" && m_BTDeviceConf.IsConnected(alririoIMVCMUI.DefaultBTDeviceAddr);
                 if (connected != ConnectFlag)
                 {
                     ConnectFlag = connected;
+                    headsetStatus = connected ? 0 : 1;
                     LogToFile("Bluetooth headset " + (connected ? "connected" : "disconnected"));
                     if (connected)
                     {
@@ -108,11 +109,15 @@ namespace IMVCM
                     {
                         VoIPCallControl.AudioSwitch(2, bluetoothAudioDeviceID, DefaultDeviceName);
                     }
-                    if (OnBTHeadsetConnectStatusChange != null)
-                    {
-                        OnBTHeadsetConnectStatusChange(connected ? 0 : 1);
-                    }
                 }
+            }
+            if (stackStatus != -1 && OnBTStackStatusChange != null)
+            {
+                OnBTStackStatusChange(stackStatus);
+            }
+            if (headsetStatus != -1 && OnBTHeadsetConnectStatusChange != null)
+            {
+                OnBTHeadsetConnectStatusChange(headsetStatus);
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -13,10 +13,9 @@ namespace IMVCM.Tests
         [Fact]
         public void MainStaysBehindTheMachineCheck()
         {
-            Thread main = new Thread(() => typeof(IMVCMUI).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
-            main.Start();
+            Task main = Task.Run(() => Do(() => typeof(IMVCMUI).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null)));
             Assert.Equal("This program runs only on Alririo computers.", CloseMessageBox("TalroVel"));
-            Assert.True(main.Join(5000));
+            Assert.True(main.Wait(5000));
             Assert.Equal("False", Value("IsAlririoMachine"));
             Assert.Null(Value("IMVCMEnable"));
         }

@@ -24,6 +24,7 @@ namespace IMVCM.Tests
         protected const string Key = @"SOFTWARE\alririo\AlririoVoIP\IMVCM";
         protected readonly string Dir = Path.Combine(Path.GetTempPath(), "imvcm-test-" + Guid.NewGuid().ToString("N"));
         protected IMVCMUI Form;
+        protected readonly System.Collections.Generic.List<IMVCMUI> Forms = new System.Collections.Generic.List<IMVCMUI>();
 
         protected TestBase()
         {
@@ -39,8 +40,9 @@ namespace IMVCM.Tests
             SetDevices(Realtek, Usb);
             SetBluetooth("adapter=ready", "00:1F:20:3A:4B:5C=Test Headset");
             IMVCMUI.LastHotkeyPressTick = 0;
-            if (Loops == 0)
-                StartUiThread();
+            lock (typeof(TestBase))
+                if (Loops == 0)
+                    StartUiThread();
         }
 
         // One UI thread for all tests, as Windows Forms under Mono posts the quit message to the
@@ -63,7 +65,7 @@ namespace IMVCM.Tests
             uiThread.SetApartmentState(ApartmentState.STA);
             uiThread.IsBackground = true;
             uiThread.Start();
-            WaitFor(() => Loops > 0);
+            WaitFor(() => Loops > 0, 60000);
         }
 
         protected void SetDevices(params string[] lines)
@@ -89,6 +91,7 @@ namespace IMVCM.Tests
         protected IMVCMUI Start()
         {
             Form = Do(() => new IMVCMUI());
+            Forms.Add(Form);
             return Form;
         }
 
@@ -166,12 +169,18 @@ namespace IMVCM.Tests
 
         public void Dispose()
         {
-            if (Form != null && Form.alririoBTDevice != null)
-                Form.alririoBTDevice.StopPolling();
+            // the forms of a finished test hear no more device changes
+            foreach (IMVCMUI form in Forms)
+            {
+                form.SoundDeviceEventNotification.OnDeviceArrival = null;
+                form.SoundDeviceEventNotification.OnDeviceRemoval = null;
+                if (form.alririoBTDevice != null)
+                    form.alririoBTDevice.StopPolling();
+            }
             Do(() =>
             {
-                if (Form != null)
-                    Form.IMVCMUINotifyIcon.Visible = false;
+                foreach (IMVCMUI form in Forms)
+                    form.IMVCMUINotifyIcon.Visible = false;
                 foreach (Form open in new System.Collections.ArrayList(Application.OpenForms))
                     if (open != anchor && !open.InvokeRequired)
                         open.Dispose();
