@@ -682,7 +682,7 @@ namespace IMVCM
 							}
 							else
 							{
-								object[] Session8 ={ "HangoffVideoInvitaion", fromWho, sessionID, dataGroup, CallModalityType, status };
+								object[] Session8 ={ "HangoffVideoInvitaion", toWho, sessionID, dataGroup, CallModalityType, status };
 								Thread MSNWSThread8 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
 								MSNWSThread8.Start(Session8);
 							}
@@ -1616,7 +1616,7 @@ namespace IMVCM
 			about.WindowState = FormWindowState.Normal;
 			about.BringToFront();
 			about.MaximumSize = about.Size;
-			about.MaximumSize = about.Size;
+			about.MinimumSize = about.Size;
 		}
 
 		private void alririoBTDevice_OnBTStackStatusChange(int status)

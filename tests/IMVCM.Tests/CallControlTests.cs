@@ -1,3 +1,4 @@
+using System.IO;
 using Microsoft.Win32;
 using SkypeAPI;
 using Xunit;
@@ -39,6 +40,9 @@ namespace IMVCM.Tests
             WaitForStatus(Waiting);
             SendCopyData(1111, 0x05, "");
             WaitForStatus(InProgress);
+            SetValue("TalroVelLog", "", Key + @"\Log");
+            SendCopyData(1111, 0x08, "carol@host,me@host,s2,OutgoingCall,VideoConversation");
+            WaitFor(() => File.ReadAllText(Path.Combine(Dir, "Alririo", "TalroVel", "AlririoVCMlog.txt")).Contains("HangoffVideoInvitaion carol@host s2"));
         }
 
         [Fact]
