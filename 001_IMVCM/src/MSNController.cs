@@ -32,6 +32,10 @@ namespace IMVCM
                 {
                     VideoCalls.Add(sessionID);
                 }
+                else if ((string)call[5] == "RemoveCall")
+                {
+                    VideoCalls.Remove(sessionID);
+                }
             }
             VoIPCallControl.alririoIMVCMUI.LogToFile(action + " " + call[1] + " " + sessionID + " " + call[5]);
             UpdateCall(sessionID, (string)call[5], "MSN");
@@ -46,6 +50,10 @@ namespace IMVCM
         public override void Hangup(string call)
         {
             SendCommand(AgentWindow(), IsVideo(call) ? 0x08 : 0x07, call);
+            lock (VideoCalls)
+            {
+                VideoCalls.Remove(call);
+            }
             UpdateCall(call, "RemoveCall", "MSN");
         }
 
