@@ -36,14 +36,14 @@ namespace IMVCM
 
         public void StartPolling()
         {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM");
-            if (key != null && key.GetValue("DefaultBTDeviceAddr") != null)
-            {
-                alririoIMVCMUI.DefaultBTDeviceAddr = key.GetValue("DefaultBTDeviceAddr").ToString();
-                DefaultDeviceName = (string)key.GetValue("DefaultBTDeviceName", "");
-            }
             if (PollingTimer == null)
             {
+                RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM");
+                if (key != null && key.GetValue("DefaultBTDeviceAddr") != null)
+                {
+                    alririoIMVCMUI.DefaultBTDeviceAddr = key.GetValue("DefaultBTDeviceAddr").ToString();
+                    DefaultDeviceName = (string)key.GetValue("DefaultBTDeviceName", "");
+                }
                 PollingTimer = new Timer(Poll, null, 0, 1000);
             }
         }
