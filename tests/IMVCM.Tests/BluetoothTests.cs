@@ -49,7 +49,7 @@ namespace IMVCM.Tests
             ConnectFromCentre();
             Assert.Equal(Headset, Value("DefaultBTDeviceAddr"));
             Assert.True(Form.alririoBTDevice.ConnectFlag);
-            Assert.True(Form.BluetoothConnectionStatus);
+            WaitFor(() => Form.BluetoothConnectionStatus);
             Assert.Equal(BtID, Form.CurrentUsedAudioDeviceID);
             SetBluetooth("adapter=ready");
             WaitFor(() => !Form.BluetoothConnectionStatus);

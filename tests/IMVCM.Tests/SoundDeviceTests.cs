@@ -97,8 +97,8 @@ namespace IMVCM.Tests
             Hotkey(Form.AudioSwitchHotkeyCode);
             Assert.True(Form.VoIPCallControl.IsAudioSwitch);
             SetDevices(Realtek);
-            WaitFor(() => !Form.VoIPCallControl.IsAudioSwitch);
-            Assert.Equal("The audio device in use was removed. Call audio has been switched to another device.", Form.IMVCMUINotifyIcon.BalloonTipText);
+            WaitFor(() => Form.IMVCMUINotifyIcon.BalloonTipText == "The audio device in use was removed. Call audio has been switched to another device.");
+            Assert.False(Form.VoIPCallControl.IsAudioSwitch);
             Assert.Equal("Realtek High Definition Audio", Value("Playback", SoundMapper));
         }
 
