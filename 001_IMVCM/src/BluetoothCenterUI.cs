@@ -36,6 +36,7 @@ namespace IMVCM
             this.HeadsetListView.Size = new Size(360, 180);
             this.HeadsetListView.DoubleClick += new EventHandler(ConnectButton_Click);
             this.ConnectButton.Text = "Connect";
+            this.ConnectButton.ForeColor = Color.White;
             this.ConnectButton.Enabled = false;
             this.ConnectButton.Location = new Point(290, 200);
             this.ConnectButton.Size = new Size(80, 26);
