@@ -59,25 +59,43 @@ namespace IMVCM
             return controllers;
         }
 
+        /// <summary>
+        /// The first call with the given status among the checked IMs, in priority order.
+        /// </summary>
+        private CallController FindCall(string status, out string call)
+        {
+            foreach (CallController controller in CheckedControllers())
+            {
+                call = controller.FindCall(status);
+                if (call != null)
+                {
+                    return controller;
+                }
+            }
+            call = null;
+            return null;
+        }
+
+        // Calls change on the IM programs' threads; the lock keeps a late report from showing an
+        // older status.
         public void OnCallStatusChange(string source)
         {
-            List<CallController> controllers = CheckedControllers();
-            int status = controllers.Count == 0 ? 0 : 1;
-            foreach (CallController controller in controllers)
+            lock (this)
             {
-                if (controller.FindCall("Ringing") != null)
+                string call;
+                int status = CheckedControllers().Count == 0 ? 0 : 1;
+                if (FindCall("Ringing", out call) != null)
                 {
                     status = 2;
-                    break;
                 }
-                if (controller.FindCall("Inprogress") != null)
+                else if (FindCall("Inprogress", out call) != null)
                 {
                     status = 3;
                 }
+                IMStatus = status;
+                alririoIMVCMUI.LogToFile(source + ": IM status " + status);
+                alririoIMVCMUI.infoBar.InfoWindows[1].Index = status;
             }
-            IMStatus = status;
-            alririoIMVCMUI.LogToFile(source + ": IM status " + status);
-            alririoIMVCMUI.infoBar.InfoWindows[1].Index = status;
         }
 
         /// <summary>
@@ -86,16 +104,16 @@ namespace IMVCM
         /// </summary>
         public void AutomaticCallControl()
         {
-            foreach (CallController controller in CheckedControllers())
+            string call;
+            CallController controller = FindCall("Ringing", out call);
+            if (controller != null)
             {
-                string call = controller.FindCall("Ringing");
-                if (call != null)
-                {
-                    controller.Answer(call);
-                    return;
-                }
+                controller.Answer(call);
             }
-            HangupCall();
+            else
+            {
+                HangupCall();
+            }
         }
 
         /// <summary>
@@ -103,17 +121,11 @@ namespace IMVCM
         /// </summary>
         public void HangupCall()
         {
-            foreach (string status in new string[] { "Inprogress", "Ringing" })
+            string call;
+            CallController controller = FindCall("Inprogress", out call) ?? FindCall("Ringing", out call);
+            if (controller != null)
             {
-                foreach (CallController controller in CheckedControllers())
-                {
-                    string call = controller.FindCall(status);
-                    if (call != null)
-                    {
-                        controller.Hangup(call);
-                        return;
-                    }
-                }
+                controller.Hangup(call);
             }
         }
 
