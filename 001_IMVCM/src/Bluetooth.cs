@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using Microsoft.Win32;
 using AlririoBlueToothAPI;
 
@@ -26,7 +25,8 @@ namespace IMVCM
         public bool ConnectFlag = false;
         public BTDeviceConf m_BTDeviceConf = new BTDeviceConf();
 
-        private Timer PollingTimer;
+        // polls on the UI thread, where the handlers change the menu and the tray icon
+        private System.Windows.Forms.Timer PollingTimer;
         private bool StackReady;
 
         public Bluetooth()
@@ -44,7 +44,10 @@ namespace IMVCM
                     alririoIMVCMUI.DefaultBTDeviceAddr = key.GetValue("DefaultBTDeviceAddr").ToString();
                     DefaultDeviceName = (string)key.GetValue("DefaultBTDeviceName", "");
                 }
-                PollingTimer = new Timer(Poll, null, 0, 1000);
+                PollingTimer = new System.Windows.Forms.Timer();
+                PollingTimer.Interval = 1000;
+                PollingTimer.Tick += new EventHandler(Poll);
+                PollingTimer.Start();
             }
         }
 
@@ -79,45 +82,37 @@ namespace IMVCM
             DefaultDeviceName = name;
             ConnectFlag = false;
             m_BTDeviceConf.Connect(address);
-            Poll(null);
+            Poll(null, EventArgs.Empty);
         }
 
-        // The events are raised outside the lock: their handlers wait for the UI thread, which
-        // may itself be polling through Connect.
-        private void Poll(object state)
+        private void Poll(object sender, EventArgs e)
         {
-            int stackStatus = -1, headsetStatus = -1;
-            lock (this)
+            bool ready = m_BTDeviceConf.IsLocalDeviceReady();
+            if (ready != StackReady)
             {
-                bool ready = m_BTDeviceConf.IsLocalDeviceReady();
-                if (ready != StackReady)
+                StackReady = ready;
+                if (OnBTStackStatusChange != null)
                 {
-                    StackReady = ready;
-                    stackStatus = ready ? 0 : 1;
-                }
-                bool connected = ready && alririoIMVCMUI.DefaultBTDeviceAddr != "" && m_BTDeviceConf.IsConnected(alririoIMVCMUI.DefaultBTDeviceAddr);
-                if (connected != ConnectFlag)
-                {
-                    ConnectFlag = connected;
-                    headsetStatus = connected ? 0 : 1;
-                    LogToFile("Bluetooth headset " + (connected ? "connected" : "disconnected"));
-                    if (connected)
-                    {
-                        VoIPCallControl.AudioSwitch(1, bluetoothAudioDeviceID, DefaultDeviceName);
-                    }
-                    else if (VoIPCallControl.IsAudioSwitch && alririoIMVCMUI.CurrentUsedAudioDeviceID == bluetoothAudioDeviceID)
-                    {
-                        VoIPCallControl.AudioSwitch(2, bluetoothAudioDeviceID, DefaultDeviceName);
-                    }
+                    OnBTStackStatusChange(ready ? 0 : 1);
                 }
             }
-            if (stackStatus != -1 && OnBTStackStatusChange != null)
+            bool connected = ready && alririoIMVCMUI.DefaultBTDeviceAddr != "" && m_BTDeviceConf.IsConnected(alririoIMVCMUI.DefaultBTDeviceAddr);
+            if (connected != ConnectFlag)
             {
-                OnBTStackStatusChange(stackStatus);
-            }
-            if (headsetStatus != -1 && OnBTHeadsetConnectStatusChange != null)
-            {
-                OnBTHeadsetConnectStatusChange(headsetStatus);
+                ConnectFlag = connected;
+                LogToFile("Bluetooth headset " + (connected ? "connected" : "disconnected"));
+                if (connected)
+                {
+                    VoIPCallControl.AudioSwitch(1, bluetoothAudioDeviceID, DefaultDeviceName);
+                }
+                else if (VoIPCallControl.IsAudioSwitch && alririoIMVCMUI.CurrentUsedAudioDeviceID == bluetoothAudioDeviceID)
+                {
+                    VoIPCallControl.AudioSwitch(2, bluetoothAudioDeviceID, DefaultDeviceName);
+                }
+                if (OnBTHeadsetConnectStatusChange != null)
+                {
+                    OnBTHeadsetConnectStatusChange(connected ? 0 : 1);
+                }
             }
         }
 

@@ -2,11 +2,13 @@
 // sound devices are the lines of a plain text file, ID|Name|kind: the file named by the
 // IMVCM_SOUND_DEVICES environment variable, else SoundDevices.txt beside the program. The file is
 // checked every second; devices that appear or disappear are handed to OnDeviceArrival and
-// OnDeviceRemoval.
+// OnDeviceRemoval on the thread that created the Handler, as Windows delivers WM_DEVICECHANGE to
+// a window of that thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace AlririoControl
 {
@@ -60,12 +62,14 @@ namespace AlririoControl
         public OnDeviceRemovalDelegate OnDeviceRemoval;
 
         private AudioCollection known;
-        private readonly Timer watch;
+        private readonly System.Threading.Timer watch;
+        private readonly Control window = new Control();
 
         public Handler()
         {
             known = ReadDevices();
-            watch = new Timer(Check, null, 1000, 1000);
+            IntPtr handle = window.Handle;
+            watch = new System.Threading.Timer(Check, null, 1000, 1000);
         }
 
         public AudioCollection retrieveSoundDevices()
@@ -104,6 +108,12 @@ namespace AlririoControl
             AudioCollection arrival = Missing(now, known);
             AudioCollection removal = Missing(known, now);
             known = now;
+            if (arrival.Count > 0 || removal.Count > 0)
+                window.BeginInvoke(new MethodInvoker(delegate { Notify(arrival, removal); }));
+        }
+
+        private void Notify(AudioCollection arrival, AudioCollection removal)
+        {
             try
             {
                 if (arrival.Count > 0 && OnDeviceArrival != null)
