@@ -42,7 +42,13 @@ namespace IMVCM.Tests
             WaitForStatus(InProgress);
             SetValue("TalroVelLog", "", Key + @"\Log");
             SendCopyData(1111, 0x08, "carol@host,me@host,s2,OutgoingCall,VideoConversation");
-            WaitFor(() => File.ReadAllText(Path.Combine(Dir, "Alririo", "TalroVel", "AlririoVCMlog.txt")).Contains("HangoffVideoInvitaion carol@host s2"));
+            // read without locking the program's own log writes out
+            string log = Path.Combine(Dir, "Alririo", "TalroVel", "AlririoVCMlog.txt");
+            WaitFor(() =>
+            {
+                using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return reader.ReadToEnd().Contains("HangoffVideoInvitaion carol@host s2");
+            });
         }
 
         [Fact]
@@ -79,7 +85,7 @@ namespace IMVCM.Tests
             Skype skype = Form.VoIPCallControl.SkypeController.Skype;
             Call skypeCall = skype.PlaceIncomingCall("alice");
             SendCopyData(1111, 0x01, "me,bob,s1,IncomingCall,VoiceConversation");
-            WaitForStatus(Incoming);
+            WaitFor(() => Form.VoIPCallControl.MSNController.FindCall("Ringing") == "s1");
             PressCallControl();
             Assert.Equal("Inprogress", skypeCall.Status);
             Assert.Equal(Incoming, Form.VoIPCallControl.IMStatus);

@@ -70,12 +70,29 @@ namespace IMVCM.Tests
 
         protected void SetDevices(params string[] lines)
         {
-            File.WriteAllLines(Path.Combine(Dir, "sound.txt"), lines);
+            Write("sound.txt", lines);
         }
 
         protected void SetBluetooth(params string[] lines)
         {
-            File.WriteAllLines(Path.Combine(Dir, "bluetooth.txt"), lines);
+            Write("bluetooth.txt", lines);
+        }
+
+        // the stand-ins read these files every second; a write that meets a read is tried again
+        private void Write(string name, string[] lines)
+        {
+            WaitFor(() =>
+            {
+                try
+                {
+                    File.WriteAllLines(Path.Combine(Dir, name), lines);
+                    return true;
+                }
+                catch (IOException)
+                {
+                    return false;
+                }
+            });
         }
 
         protected T Do<T>(Func<T> action)
@@ -142,9 +159,10 @@ namespace IMVCM.Tests
 
         protected static void WaitFor(Func<bool> condition, int milliseconds = 5000)
         {
-            for (int waited = 0; !condition() && waited < milliseconds; waited += 50)
+            bool met;
+            for (int waited = 0; !(met = condition()) && waited < milliseconds; waited += 50)
                 Thread.Sleep(50);
-            Assert.True(condition(), "condition not met in time");
+            Assert.True(met, "condition not met in time");
         }
 
         /// <summary>
