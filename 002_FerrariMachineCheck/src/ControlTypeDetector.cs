@@ -18,20 +18,21 @@ namespace FerrariMachineCheck
             RegistryKey hklm = Microsoft.Win32.Registry.LocalMachine;
             // Normal is written first so the value exists even when no product matches. The enum
             // is stored by its name as a string.
-            hklm.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("AlririoControlType", AlririoControlType.Normal);
+            using (RegistryKey key = hklm.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM")) key.SetValue("AlririoControlType", AlririoControlType.Normal);
        
             
 
             // get Management Object (WMI)
             WqlObjectQuery wqlObj = new WqlObjectQuery("select * from Win32_ComputerSystemProduct");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(wqlObj);
-            foreach (ManagementObject mo in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(wqlObj))
+            using (ManagementObjectCollection results = searcher.Get())
+            foreach (ManagementObject mo in results)
             {
                 // This is a case-insensitive substring match on the product name. Any match
                 // overwrites the Normal default.
                 if (mo["Name"].ToString().ToLower().IndexOf("ferrari") != -1)
                 {
-                    hklm.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("AlririoControlType", AlririoControlType.Ferrari);
+                    using (RegistryKey key = hklm.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM")) key.SetValue("AlririoControlType", AlririoControlType.Ferrari);
                 }
             }
 

@@ -28,7 +28,26 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectCollection : Collections.IEnumerable, IDisposable
+    {
+        private readonly ManagementObject[] objects;
+
+        internal ManagementObjectCollection(params ManagementObject[] objects)
+        {
+            this.objects = objects;
+        }
+
+        public Collections.IEnumerator GetEnumerator()
+        {
+            return objects.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly WqlObjectQuery query;
 
@@ -37,7 +56,7 @@ namespace System.Management
             this.query = query;
         }
 
-        public ManagementObject[] Get()
+        public ManagementObjectCollection Get()
         {
             string className = query.QueryString.Substring(query.QueryString.ToLower().LastIndexOf(" from ") + 6).Trim();
             ManagementObject result = new ManagementObject();
@@ -46,8 +65,12 @@ namespace System.Management
             else if (className.Equals("Win32_ComputerSystemProduct", StringComparison.OrdinalIgnoreCase))
                 result["Name"] = ReadDmi("product_name");
             else
-                return new ManagementObject[0];
-            return new ManagementObject[] { result };
+                return new ManagementObjectCollection();
+            return new ManagementObjectCollection(result);
+        }
+
+        public void Dispose()
+        {
         }
 
         private static string ReadDmi(string name)
