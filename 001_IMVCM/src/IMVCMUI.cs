@@ -214,7 +214,7 @@ namespace IMVCM
                     if (xkey.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM") != null && xkey.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM").GetValue("IsAlririoMachine") != null)
                     {
                         // A stored value that is not "True" or "False" makes bool.Parse throw. The
-                        // outer catch then ends Main without any message.
+                        // outer catch then shows the error and ends Main.
                         IsAlririoMachine = bool.Parse(xkey.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM").GetValue("IsAlririoMachine").ToString());
                         IsAlririoMachineRead = true;
                     }
@@ -304,8 +304,9 @@ namespace IMVCM
                     MessageBox.Show(multiLanguage.GetString("MessageGuestAccount", CultureInfo.CurrentCulture), "TalroVel", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                MessageBox.Show(e.Message, "TalroVel", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
           
@@ -1065,6 +1066,7 @@ namespace IMVCM
 					alririoBTDevice.Dispose();
 					alririoBTDevice=null;
 				}
+				myAudioDevice.DropDownItems.Clear();
 				myAudioDevice.Enabled=false;
 				myAudioDevice.Text = multiLanguage.GetString("MenuItem_myAudioDeviceNo", culture);
 				bluetoothDiscovery.Enabled=false;

@@ -50,7 +50,9 @@ namespace IMVCM
         /// </summary>
         public static void ReadIMPriority(string imName, int defaultPriority, out int priority, out bool isChecked)
         {
-            string[] value = ReadValue(Registry.CurrentUser.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM\\IMPriority"), imName, defaultPriority + ",True").Split(',');
+            string[] value;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM\\IMPriority"))
+                value = ReadValue(key, imName, defaultPriority + ",True").Split(',');
             priority = int.Parse(value[0]);
             isChecked = bool.Parse(value[1]);
         }

@@ -153,23 +153,23 @@ namespace IMVCM
             // Each value is stored as "order,checked", for example "1,True" for Skype and
             // "2,False" for MSN. Skype is always written as order 1 and MSN as order 2, whatever
             // the priority fields hold.
-            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM\IMPriority").SetValue("Skype", "1," + this.SkypeCheckBox.Checked.ToString());
-            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM\IMPriority").SetValue("MSN Messenger", "2," + this.MSNCheckBox.Checked.ToString());
+            using (RegistryKey key = reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM\IMPriority")) key.SetValue("Skype", "1," + this.SkypeCheckBox.Checked.ToString());
+            using (RegistryKey key = reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM\IMPriority")) key.SetValue("MSN Messenger", "2," + this.MSNCheckBox.Checked.ToString());
 
             // Called after both IMPriority values are written.
             VoIPCallControl.UpdateIMPriority();
             
-            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("VCEnable", this.VCEnableCheckBox.Checked);
-            reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("AutoStartVC", this.AutoStartVCCheckBox.Checked);
+            using (RegistryKey key = reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM")) key.SetValue("VCEnable", this.VCEnableCheckBox.Checked);
+            using (RegistryKey key = reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM")) key.SetValue("AutoStartVC", this.AutoStartVCCheckBox.Checked);
 
             // The two hotkeys must differ. When they are the same, nothing is registered or saved,
             // and both combo boxes go back to the last stored keys.
             if (AudioSwitchComboBox.SelectedItem.Text != IMControlcomboBox.SelectedItem.Text)
             {
                 // The mapped value serves as both the hotkey id and the key code, so unregistering
-                // by that value frees whatever is bound under that id on the main window's handle.
-                PreferenceSettingAPI.UnregisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(AudioSwitchComboBox.SelectedItem.Text));
-                PreferenceSettingAPI.UnregisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(IMControlcomboBox.SelectedItem.Text));
+                // the keys stored before frees what is bound under them on the main window's handle.
+                PreferenceSettingAPI.UnregisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(AudioSwitchHotkey));
+                PreferenceSettingAPI.UnregisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(IMControlHotkey));
                 
                 AudioSwitchHotkey = AudioSwitchComboBox.SelectedItem.Text;
                 IMControlHotkey = IMControlcomboBox.SelectedItem.Text;
@@ -179,8 +179,8 @@ namespace IMVCM
                 PreferenceSettingAPI.RegisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(AudioSwitchHotkey), 0, PreferenceSettingAPI.GetHotkeyMappedValue(AudioSwitchHotkey));
                 PreferenceSettingAPI.RegisterHotKey(acerIMVCMUI.Handle, PreferenceSettingAPI.GetHotkeyMappedValue(IMControlHotkey), 0, PreferenceSettingAPI.GetHotkeyMappedValue(IMControlHotkey));
 
-                reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("Audio switch hot key", AudioSwitchHotkey);
-                reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM").SetValue("IM Control hot key", IMControlHotkey);
+                using (RegistryKey key = reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM")) key.SetValue("Audio switch hot key", AudioSwitchHotkey);
+                using (RegistryKey key = reg.CreateSubKey(@"SOFTWARE\alririo\AlririoVoIP\IMVCM")) key.SetValue("IM Control hot key", IMControlHotkey);
 
                 // The main form compares incoming hotkey ids against these codes, so they must
                 // match what was just registered.
@@ -226,7 +226,7 @@ namespace IMVCM
             if (MSNCheckBox.Checked == true)
             {
                 VCEnableCheckBox.Enabled = true;
-                AutoStartVCCheckBox.Enabled = true;
+                AutoStartVCCheckBox.Enabled = VCEnableCheckBox.Checked;
             }
             else
             {

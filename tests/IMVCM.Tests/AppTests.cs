@@ -51,6 +51,8 @@ namespace IMVCM.Tests
             Assert.False(Form.infoBar.Visible);
             Assert.False(Form.IMVCMinforBar.Enabled);
             Assert.Equal("True", Value("INFOBARDefaultVisible"));
+            Assert.Empty(Form.myAudioDevice.DropDownItems);
+            Assert.False(Form.myAudioDevice.Enabled);
             Click(Form.IMVCMControl);
             Assert.Equal("True", Value("IMVCMEnable"));
             Assert.True(Form.IMVCMControl.Checked);

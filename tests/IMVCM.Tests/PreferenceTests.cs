@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
 using Alririo.Empowering.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -27,6 +30,38 @@ namespace IMVCM.Tests
             Do(() => Field<Button>(Form.PreferenceUI, "Apply").PerformClick());
         }
 
+        [DllImport("libc")]
+        private static extern int dup(int fd);
+
+        [DllImport("libc")]
+        private static extern int dup2(int fd, int target);
+
+        [DllImport("libc")]
+        private static extern int close(int fd);
+
+        /// <summary>
+        /// What the user32 stand-in writes to standard error while the action runs.
+        /// </summary>
+        private string User32Calls(Action action)
+        {
+            string path = Path.Combine(Dir, "user32.log");
+            using (FileStream log = File.Create(path))
+            {
+                int saved = dup(2);
+                dup2((int)log.SafeFileHandle.DangerousGetHandle(), 2);
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    dup2(saved, 2);
+                    close(saved);
+                }
+            }
+            return File.ReadAllText(path);
+        }
+
         [Fact]
         public void OpensWithStoredSettingsAndAbsentIMsDisabled()
         {
@@ -50,7 +85,11 @@ namespace IMVCM.Tests
             Start();
             Open();
             Do(() => { Combo("AudioSwitchComboBox").SelectedIndex = 2; Combo("IMControlcomboBox").SelectedIndex = 9; });
-            Apply();
+            IntPtr handle = Do(() => Form.Handle);
+            string calls = User32Calls(Apply);
+            // the keys registered before, F9 and F10, are the ones freed
+            Assert.Contains("UnregisterHotKey(" + handle + ", 120)", calls);
+            Assert.Contains("UnregisterHotKey(" + handle + ", 121)", calls);
             Assert.Equal("F4", Value("Audio switch hot key"));
             Assert.Equal("F11", Value("IM Control hot key"));
             Assert.Equal(0x73, Form.AudioSwitchHotkeyCode);
