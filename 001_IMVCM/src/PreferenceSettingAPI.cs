@@ -33,11 +33,13 @@ namespace IMVCM
 
         public static void GetInitialPreferenceSetting(IMVCMUI mainForm)
         {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM");
-            AudioSwitchHotkey = ReadValue(key, "Audio switch hot key", "F9");
-            IMControlHotkey = ReadValue(key, "IM Control hot key", "F10");
-            VCEnable = bool.Parse(ReadValue(key, "VCEnable", "False"));
-            AutoStartVC = bool.Parse(ReadValue(key, "AutoStartVC", "False"));
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\alririo\\AlririoVoIP\\IMVCM"))
+            {
+                AudioSwitchHotkey = ReadValue(key, "Audio switch hot key", "F9");
+                IMControlHotkey = ReadValue(key, "IM Control hot key", "F10");
+                VCEnable = bool.Parse(ReadValue(key, "VCEnable", "False"));
+                AutoStartVC = bool.Parse(ReadValue(key, "AutoStartVC", "False"));
+            }
             ReadIMPriority("Skype", 1, out SkypePriority, out SkypeChecked);
             ReadIMPriority("MSN Messenger", 2, out MSNPriority, out MSNChecked);
 
