@@ -584,7 +584,7 @@ namespace IMVCM
 							fromWho = fromWho.Replace("sip:", "");
 
 							object[] Session1 ={ "VoiceInvitaion", fromWho,  sessionID,   dataGroup,  CallModalityType,  status };
-							Thread MSNWSThread1 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+							Thread MSNWSThread1 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 							MSNWSThread1.Start(Session1);
 
 							break;
@@ -596,7 +596,7 @@ namespace IMVCM
 							status = "Ringing"; 
 
 							object[] Session2 ={ "VideoInvitaion", fromWho, sessionID, dataGroup, CallModalityType, status};
-							Thread MSNWSThread2 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+							Thread MSNWSThread2 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 							MSNWSThread2.Start(Session2);
 
 							break;
@@ -609,7 +609,7 @@ namespace IMVCM
 							toWho = toWho.Replace("sip:", "");
 							 
 							object[] Session3 ={ "VoiceInvitee", toWho, sessionID, dataGroup, CallModalityType, status};
-							Thread MSNWSThread3 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+							Thread MSNWSThread3 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 							MSNWSThread3.Start(Session3);
 
 							break;
@@ -620,7 +620,7 @@ namespace IMVCM
 							status = "Inprogress";
 							 
 							object[] Session4 ={ "VideoInvitee", toWho, sessionID, dataGroup, CallModalityType, status};
-							Thread MSNWSThread4 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+							Thread MSNWSThread4 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 							MSNWSThread4.Start(Session4);
 
 							break;
@@ -630,7 +630,7 @@ namespace IMVCM
 							//notify ui accept voice conversation  
 							status = "Inprogress";
 							object[] Session5 ={ "AcceptVoiceInvitation", toWho, sessionID, dataGroup, CallModalityType, status};
-							Thread MSNWSThread5 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+							Thread MSNWSThread5 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 							MSNWSThread5.Start(Session5);
 
 							break;
@@ -641,7 +641,7 @@ namespace IMVCM
 							//notify ui accept video conversation   
 							status = "Inprogress";
 							object[] Session6 ={ "AcceptVideoInvitation", toWho, sessionID, dataGroup, CallModalityType, status };
-							Thread MSNWSThread6 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+							Thread MSNWSThread6 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 							MSNWSThread6.Start(Session6);
 
 							break;
@@ -658,14 +658,14 @@ namespace IMVCM
 							if (CallModalityType == "IncomingCall")
 							{
 								object[] Session7 ={ "HangoffVoiceInvitaion", fromWho, sessionID, dataGroup, CallModalityType, status };
-								Thread MSNWSThread7 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+								Thread MSNWSThread7 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 								MSNWSThread7.Start(Session7);
 
 							}
 							else
 							{
 								object[] Session7 ={ "HangoffVoiceInvitaion", toWho, sessionID, dataGroup, CallModalityType, status };
-								Thread MSNWSThread7 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+								Thread MSNWSThread7 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 								MSNWSThread7.Start(Session7);
 							}
 
@@ -678,13 +678,13 @@ namespace IMVCM
 							if (CallModalityType == "IncomingCall")
 							{
 								object[] Session8 ={ "HangoffVideoInvitaion", fromWho, sessionID, dataGroup, CallModalityType, status };
-								Thread MSNWSThread8 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+								Thread MSNWSThread8 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 								MSNWSThread8.Start(Session8);
 							}
 							else
 							{
 								object[] Session8 ={ "HangoffVideoInvitaion", toWho, sessionID, dataGroup, CallModalityType, status };
-								Thread MSNWSThread8 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HnadleMSNCall));
+								Thread MSNWSThread8 = new Thread(new ParameterizedThreadStart(VoIPCallControl.MSNController.HandleMSNCall));
 								MSNWSThread8.Start(Session8);
 							}
 

@@ -21,7 +21,7 @@ namespace IMVCM
         /// <summary>
         /// Takes {action, contact, sessionID, dataGroup, CallModalityType, status}.
         /// </summary>
-        public void HnadleMSNCall(object session)
+        public void HandleMSNCall(object session)
         {
             object[] call = (object[])session;
             string action = (string)call[0];
