@@ -78,7 +78,7 @@ namespace IMVCM
 				// The running instance is found by its exact window caption, so renaming the
 				// form's Text breaks this lookup.
 				hWndMain = FindWindow(IntPtr.Zero, "Alririo Voice Connection Manager");	
-				if(hWndMain != (IntPtr) 0)
+				if(hWndMain != IntPtr.Zero)
 				{
 					// Ask the running instance to show its info bar
 					PostMessage(hWndMain, 0x4000, 0, 0);
@@ -415,10 +415,9 @@ namespace IMVCM
 				{
 
 					 
-                    CopyDataStruct mystr = new CopyDataStruct();
-					mystr = (CopyDataStruct) m.GetLParam(typeof(CopyDataStruct));
+                    CopyDataStruct mystr = (CopyDataStruct) m.GetLParam(typeof(CopyDataStruct));
 
-					IntPtr MSNWindow = new IntPtr(0);
+					IntPtr MSNWindow = IntPtr.Zero;
 					string readmystr = mystr.lpData;
  
 					if (readmystr.IndexOf(',') != -1)
@@ -482,8 +481,7 @@ namespace IMVCM
 				}
 				else if (m.WParam == FindWindow(IntPtr.Zero, "ACP2HID") && alririoBTDevice != null) //from ACP2HID
 				{
-                    CopyDataStruct mystr = new CopyDataStruct();
-					mystr = (CopyDataStruct) m.GetLParam(typeof(CopyDataStruct));
+                    CopyDataStruct mystr = (CopyDataStruct) m.GetLParam(typeof(CopyDataStruct));
 					// dwData 19 carries a headset enable notice and 21 carries a button press. Any
 					// other code falls through the switch unhandled.
 					switch ((int)mystr.dwData)
@@ -509,7 +507,6 @@ namespace IMVCM
 							}
 							break;
 						case 21:
-							object[] BTAction_CP2;
 							string action = mystr.lpData;
 							if (alririoBTDevice != null)
 							{
@@ -518,14 +515,13 @@ namespace IMVCM
 							if (action == "ok_button")
 							{
 								object[] FuncArg = { "ok_button" };
-								BTAction_CP2 = FuncArg;
 								if (alririoBTDevice != null)
 								{
 									// The button action runs on a separate thread, so the message
 									// loop returns at once. The handler receives a one-element
 									// object array holding the action name.
 									Thread BTAudioService_AudioServiceDataReceived_cp2_Thread = new Thread(new ParameterizedThreadStart(alririoBTDevice.m_BTAudioService_AudioServiceDataReceived_cp2));
-									BTAudioService_AudioServiceDataReceived_cp2_Thread.Start(BTAction_CP2);
+									BTAudioService_AudioServiceDataReceived_cp2_Thread.Start(FuncArg);
 								}
 							}
 							else if (action == "cancel_button")
@@ -535,11 +531,10 @@ namespace IMVCM
 									alririoBTDevice.LogToFile("receive cancel button");
 								}
 								object[] FuncArg = { "cancel_button" };
-								BTAction_CP2 = FuncArg;
 								if (alririoBTDevice != null)
 								{
 									Thread BTAudioService_AudioServiceDataReceived_cp2_Thread = new Thread(new ParameterizedThreadStart(alririoBTDevice.m_BTAudioService_AudioServiceDataReceived_cp2));
-									BTAudioService_AudioServiceDataReceived_cp2_Thread.Start(BTAction_CP2);
+									BTAudioService_AudioServiceDataReceived_cp2_Thread.Start(FuncArg);
 								}
 							}
 							break;
@@ -547,9 +542,8 @@ namespace IMVCM
 				}
 				else if ((int)(m.WParam) == 1111 && VoIPCallControl.MSNController!=null)
 				{
-					CopyDataStruct mystr = new CopyDataStruct();
 					string dataGroup, toWho, fromWho, sessionID, CallModalityType, status;
-					mystr = (CopyDataStruct)m.GetLParam(typeof(CopyDataStruct));
+					CopyDataStruct mystr = (CopyDataStruct)m.GetLParam(typeof(CopyDataStruct));
 					string SrcData=mystr.lpData;
 					toWho = "";
 					fromWho = "";
@@ -840,9 +834,7 @@ namespace IMVCM
 			if(IMVCMEnable){
 			myAudioDevice.DropDownItems.Clear();
 						
-			AudioCollection xAudioCollection = new AudioCollection();
-                        
-			xAudioCollection = SoundDeviceEventNotification.retrieveSoundDevices();
+			AudioCollection xAudioCollection = SoundDeviceEventNotification.retrieveSoundDevices();
 			bool IsBTSound = false;
 			string BTSoundDeviceID = "";
             
@@ -920,7 +912,7 @@ namespace IMVCM
                         ((ToolStripMenuItem)myAudioDevice.DropDownItems[i]).Checked = true;
                         if (xAudio.Status == "Disable")
                         {
-                            ((ToolStripMenuItem)myAudioDevice.DropDownItems[i]).Enabled = false;
+                            myAudioDevice.DropDownItems[i].Enabled = false;
                         }
                     }
                     else
